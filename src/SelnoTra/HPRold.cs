@@ -1,5 +1,5 @@
 using RootMotion1.FinalIK;
-using DestinyScript;
+using FenleTia;
 using UnityEngine;
 
 namespace SelnoTra
@@ -46,8 +46,8 @@ namespace SelnoTra
         public string _grenade;
         public string _HGCB;
         [Header("双手手指动画开关控制")]
-        public AngryNoob_FingerTracking _leftFingerTraking;
-        public AngryNoob_FingerTracking _ringtFingerTraking;
+        public SynoZo_FingerTracking _leftFingerTraking;
+        public SynoZo_FingerTracking _ringtFingerTraking;
         private GameObject _player;
         private FistVR.FVRViveHand leftHand;
         private FistVR.FVRViveHand rightHand;
@@ -119,7 +119,7 @@ namespace SelnoTra
             }
         }
         //手部操作
-        void HandFollow(FistVR.FVRViveHand _hands, FistVR.FVRViveHand _otherHand, AngryNoob_FingerTracking _fingerT, ref bool _Grip, Animator _handAnimator, Animator _otherHandAnim, Transform[] _handTarget, Transform _handPos)
+        void HandFollow(FistVR.FVRViveHand _hands, FistVR.FVRViveHand _otherHand, SynoZo_FingerTracking _fingerT, ref bool _Grip, Animator _handAnimator, Animator _otherHandAnim, Transform[] _handTarget, Transform _handPos)
         {
             //当手部抓握到物体的时候
             if (_hands.CurrentInteractable != null)

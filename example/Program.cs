@@ -1,0 +1,69 @@
+// The host: builds each scene in code, as the engine would load it, and plays its frames.
+// Usage: dotnet run --project example -- <scene>
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+static class Program
+{
+    static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>
+    {
+        { "hair", Hair },
+    };
+
+    static int Main(string[] args)
+    {
+        if (args.Length != 1 || !scenes.ContainsKey(args[0]))
+        {
+            Console.WriteLine("usage: dotnet run --project example -- <scene>   scenes: " + string.Join(", ", scenes.Keys));
+            return 2;
+        }
+        scenes[args[0]]();
+        return 0;
+    }
+
+    static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = "Untagged")
+    {
+        GameObject go = new GameObject(name) { tag = tag };
+        go.transform.parent = parent;
+        go.transform.position = position;
+        return go;
+    }
+
+    /// <summary>Plays seconds of frames at 60 a second, calling every at each printEvery-th frame.</summary>
+    static void Play(float seconds, int printEvery, Action<int> every)
+    {
+        int frames = (int)(seconds * 60);
+        for (int f = 1; f <= frames; f++)
+        {
+            EngineLoop.RunFrame(1f / 60f);
+            if (f % printEvery == 0) every(f);
+        }
+    }
+
+    /// <summary>
+    /// DynamicalSetup as the engine loads it: a horizontal hair chain tagged HairTest (each bone's
+    /// local y pointing along the chain), a Sphere below it and a Wind object blowing along z.
+    /// </summary>
+    static void Hair()
+    {
+        GameObject root = Make("hairRoot", new Vector3(0, 2, 0), null, "HairTest");
+        root.transform.rotation = Quaternion.Euler(0, 0, -90);
+        Transform parent = root.transform;
+        foreach (string name in new[] { "hair1", "hairPlait_L", "hair3", "hairTip" })
+        {
+            GameObject bone = new GameObject(name);
+            bone.transform.parent = parent;
+            bone.transform.localPosition = new Vector3(0, 0.3f, 0);
+            bone.transform.localRotation = Quaternion.identity;
+            parent = bone.transform;
+        }
+        Transform tip = parent;
+        Make("Sphere", new Vector3(0.9f, 1.2f, 0), null, "Sphere");
+        Make("Wind", new Vector3(0, 2, -3), null, "Wind");
+        Make("Setup", Vector3.zero).AddComponent<DynamicalSetup>();
+
+        Console.WriteLine("hair: tip of a 4-bone chain starting horizontal at " + tip.position);
+        Play(4f, 15, f => Console.WriteLine("t=" + (f / 60f).ToString("F2") + "s tip " + tip.position));
+    }
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using Xunit;
+
+// The engine stand-in keeps one scene in statics, so the tests run one at a time.
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+/// <summary>Each test starts from an empty scene and plays frames as the host does.</summary>
+public abstract class Scene
+{
+    protected Scene()
+    {
+        EngineLoop.Clear();
+        Application.isPlaying = true;
+    }
+
+    protected static GameObject Make(string name, Vector3 position, Transform parent = null)
+    {
+        GameObject go = new GameObject(name);
+        go.transform.parent = parent;
+        go.transform.position = position;
+        return go;
+    }
+
+    protected static void Play(int frames, float deltaTime = 1f / 60f)
+    {
+        for (int i = 0; i < frames; i++) EngineLoop.RunFrame(deltaTime);
+    }
+}
