@@ -407,6 +407,10 @@ namespace MelroNex
                 if (boneTransform[i].name == boneName)
                 {
                     boneAttribute[i] = attr;
+                    if (softBones[i] != null)
+                    {
+                        softBones[i].attribute = attr;
+                    }
 
                     return true;
                 }

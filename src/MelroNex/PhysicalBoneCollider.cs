@@ -87,13 +87,13 @@ namespace MelroNex {
         /// and in edit mode the gizmo drawing calls it.
         /// </summary>
         public void DoUpdate() {
-            // Absolute values keep radii and lengths positive when an axis is mirrored with a
-            // negative scale.
-            scale = collider.transform.lossyScale;
-            scale.x = Mathf.Abs(scale.x);
-            scale.y = Mathf.Abs(scale.y);
-            scale.z = Mathf.Abs(scale.z);
             if (enabled && collider != null) {
+                // Absolute values keep radii and lengths positive when an axis is mirrored with a
+                // negative scale.
+                scale = collider.transform.lossyScale;
+                scale.x = Mathf.Abs(scale.x);
+                scale.y = Mathf.Abs(scale.y);
+                scale.z = Mathf.Abs(scale.z);
                 if (collider.GetType() == typeof(CapsuleCollider)) {
                     colliderType = ColliderTypes.Capsule;
                     this.capCollider = (CapsuleCollider)this.collider;

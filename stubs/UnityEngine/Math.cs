@@ -11,7 +11,7 @@ namespace UnityEngine
 
         public Vector2(float x, float y) { this.x = x; this.y = y; }
 
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ")"; }
+        public override string ToString() { return "(" + Vector3.Text(x) + ", " + Vector3.Text(y) + ")"; }
     }
 
     public struct Vector3
@@ -73,7 +73,14 @@ namespace UnityEngine
 
         public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
 
-        public override string ToString() { return "(" + x.ToString("F2") + ", " + y.ToString("F2") + ", " + z.ToString("F2") + ")"; }
+        public override string ToString() { return "(" + Text(x) + ", " + Text(y) + ", " + Text(z) + ")"; }
+
+        /// <summary>Two decimals, with no minus sign on a value that rounds to zero.</summary>
+        internal static string Text(float f)
+        {
+            string s = f.ToString("F2", System.Globalization.CultureInfo.InvariantCulture);
+            return s == "-0.00" ? "0.00" : s;
+        }
     }
 
     public struct Quaternion
