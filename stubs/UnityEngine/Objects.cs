@@ -128,6 +128,16 @@ namespace UnityEngine
             return null;
         }
 
+        /// <summary>Calls the named one-argument method on every script of this object, as the engine sends messages.</summary>
+        public void SendMessage(string methodName, object value)
+        {
+            foreach (Component c in components.ToArray())
+            {
+                MethodInfo m = c.GetType().GetMethod(methodName, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic);
+                if (m != null && m.GetParameters().Length == 1) m.Invoke(c, new[] { value });
+            }
+        }
+
         internal void RemoveComponent(Component c)
         {
             if (!components.Remove(c)) return;
