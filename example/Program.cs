@@ -6,7 +6,7 @@ using MelroNex;
 using UnityEditor;
 using UnityEngine;
 
-static class Program
+static partial class Program
 {
     static readonly Dictionary<string, Action> scenes = new Dictionary<string, Action>
     {
@@ -15,6 +15,11 @@ static class Program
         { "rope", Rope },
         { "bear", Bear },
         { "walk", Walk },
+        { "mech", Mech },
+        { "seat", Seat },
+        { "tablet", Tablet },
+        { "kick", KickScene },
+        { "areas", Areas },
     };
 
     static int Main(string[] args)

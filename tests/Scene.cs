@@ -11,6 +11,7 @@ public abstract class Scene
     {
         EngineLoop.Clear();
         Application.isPlaying = true;
+        Random.InitState(1);
     }
 
     protected static GameObject Make(string name, Vector3 position, Transform parent = null)

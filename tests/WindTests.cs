@@ -5,10 +5,11 @@ using Xunit;
 /// <summary>Wind zones and the manager's own forces.</summary>
 public class WindTests : Scene
 {
-    /// <summary>How far along z a horizontal chain's tip swings within a second.</summary>
+    /// <summary>How far along z a horizontal chain's tip swings within a second, with the same gusts each time.</summary>
     static float SideSwing(System.Action<PhysicalBoneManager> setUp)
     {
         EngineLoop.Clear();
+        Random.InitState(7);
         Transform tip = BoneTests.Horizontal(3, out _, out PhysicalBoneManager manager);
         setUp(manager);
         float most = 0f;
@@ -24,7 +25,7 @@ public class WindTests : Scene
     {
         PhysicalBoneWindZone zone = Make("wind", position).AddComponent<PhysicalBoneWindZone>();
         zone.windMode = mode;
-        zone.windMain = 3f;
+        zone.windMain = 0.3f;
         return zone;
     }
 
@@ -35,8 +36,8 @@ public class WindTests : Scene
         float scaled = SideSwing(m => { Zone(Vector3.zero, WindZoneMode.Directional); m.windZoneScale = 3f; });
         float sheltered = SideSwing(m => { Zone(Vector3.zero, WindZoneMode.Directional); m.receiveWind = false; });
 
-        Assert.True(blown > 0.05f, "blown " + blown);
-        Assert.True(scaled > blown, "scaled " + scaled + " blown " + blown);
+        Assert.True(blown > 0.02f, "blown " + blown);
+        Assert.True(scaled > blown * 1.5f, "scaled " + scaled + " blown " + blown);
         Assert.Equal(0f, sheltered, 3);
     }
 

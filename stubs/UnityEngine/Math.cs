@@ -293,6 +293,8 @@ namespace UnityEngine
         // A fixed seed, so a scene plays the same way each run.
         static System.Random source = new System.Random(1);
 
+        public static void InitState(int seed) { source = new System.Random(seed); }
+
         public static float Range(float min, float max) { return min + (float)source.NextDouble() * (max - min); }
     }
 
