@@ -20,6 +20,7 @@ static partial class Program
         { "tablet", Tablet },
         { "kick", KickScene },
         { "areas", Areas },
+        { "avatar", AvatarScene },
     };
 
     static int Main(string[] args)

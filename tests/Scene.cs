@@ -12,6 +12,9 @@ public abstract class Scene
         EngineLoop.Clear();
         Application.isPlaying = true;
         Random.InitState(1);
+        H3MP.Mod.managerObject = null;
+        H3MP.GameManager.currentPlayerBody = null;
+        H3MP.GameManager.OnPlayerBodyInit = null;
     }
 
     protected static GameObject Make(string name, Vector3 position, Transform parent = null)
