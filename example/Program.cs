@@ -42,6 +42,21 @@ static partial class Program
         return go;
     }
 
+    /// <summary>Hangs one bone after another under root, each length along its parent's local y; returns the last.</summary>
+    static Transform Chain(Transform root, float length, params string[] names)
+    {
+        Transform parent = root;
+        foreach (string name in names)
+        {
+            GameObject bone = new GameObject(name);
+            bone.transform.parent = parent;
+            bone.transform.localPosition = new Vector3(0, length, 0);
+            bone.transform.localRotation = Quaternion.identity;
+            parent = bone.transform;
+        }
+        return parent;
+    }
+
     /// <summary>Plays seconds of frames at 60 a second, calling every at each printEvery-th frame.</summary>
     static void Play(float seconds, int printEvery, Action<int> every)
     {
@@ -61,16 +76,7 @@ static partial class Program
     {
         GameObject root = Make("hairRoot", new Vector3(0, 2, 0), null, "HairTest");
         root.transform.rotation = Quaternion.Euler(0, 0, -90);
-        Transform parent = root.transform;
-        foreach (string name in new[] { "hair1", "hairPlait_L", "hair3", "hairTip" })
-        {
-            GameObject bone = new GameObject(name);
-            bone.transform.parent = parent;
-            bone.transform.localPosition = new Vector3(0, 0.3f, 0);
-            bone.transform.localRotation = Quaternion.identity;
-            parent = bone.transform;
-        }
-        Transform tip = parent;
+        Transform tip = Chain(root.transform, 0.3f, "hair1", "hairPlait_L", "hair3", "hairTip");
         Make("Sphere", new Vector3(0.9f, 1.2f, 0), null, "Sphere");
         Make("Wind", new Vector3(0, 2, -3), null, "Wind");
         Make("Setup", Vector3.zero).AddComponent<DynamicalSetup>();
@@ -88,16 +94,7 @@ static partial class Program
     {
         GameObject root = Make("chain", new Vector3(0, 3, 0));
         root.transform.rotation = Quaternion.Euler(0, 0, -90);
-        Transform parent = root.transform;
-        for (int i = 1; i <= 5; i++)
-        {
-            GameObject bone = new GameObject("bone" + i);
-            bone.transform.parent = parent;
-            bone.transform.localPosition = new Vector3(0, 0.4f, 0);
-            bone.transform.localRotation = Quaternion.identity;
-            parent = bone.transform;
-        }
-        Transform tip = parent;
+        Transform tip = Chain(root.transform, 0.4f, "bone1", "bone2", "bone3", "bone4", "bone5");
         PhysicalBone chain = root.AddComponent<PhysicalBone>();
         chain.Initialize();
         chain.setBoneAttribute("bone2", new BoneAttribute { rotationLimit = true, maxRotationAngle = 30f });
@@ -193,15 +190,7 @@ static partial class Program
         rope.planeCollider = plane;
         GameObject chainRoot = Make("rope", new Vector3(0, 3, 1), handle.transform);
         chainRoot.transform.rotation = Quaternion.Euler(0, 0, 180);
-        Transform end = chainRoot.transform;
-        for (int i = 1; i <= 4; i++)
-        {
-            GameObject bone = new GameObject("rope" + i);
-            bone.transform.parent = end;
-            bone.transform.localPosition = new Vector3(0, 0.4f, 0);
-            bone.transform.localRotation = Quaternion.identity;
-            end = bone.transform;
-        }
+        Transform end = Chain(chainRoot.transform, 0.4f, "rope1", "rope2", "rope3", "rope4");
         PhysicalBone chain = chainRoot.AddComponent<PhysicalBone>();
         Make("manager", Vector3.zero).AddComponent<PhysicalBoneManager>().addBoneRoot(chain);
         GameObject bear = Make("bear", Vector3.zero);

@@ -340,13 +340,19 @@ public class GameTests : Scene
         Assert.Equal("90000", tips());
     }
 
-    [Fact]
-    public void FaceTabletShowsTheShapeOfTheCubesBandAndClearsAllWhenLevel()
+    static FacialExpressionCustom Face()
     {
         FacialExpressionCustom face = Make("face", Vector3.zero).AddComponent<FacialExpressionCustom>();
         face.skin = Make("tablet", Vector3.zero).AddComponent<SkinnedMeshRenderer>();
         face.fecube = Make("cube", Vector3.zero);
         face.num = 30;
+        return face;
+    }
+
+    [Fact]
+    public void FaceTabletShowsTheShapeOfTheCubesBandAndClearsAllWhenLevel()
+    {
+        FacialExpressionCustom face = Face();
         Tilt(face.fecube, 7.2f);
         Play(1);
         Assert.Equal(100f, face.skin.GetBlendShapeWeight(6));
@@ -362,10 +368,7 @@ public class GameTests : Scene
     [Fact]
     public void BlinkRampsUpAndDownEveryFiveSeconds()
     {
-        FacialExpressionCustom face = Make("face", Vector3.zero).AddComponent<FacialExpressionCustom>();
-        face.skin = Make("tablet", Vector3.zero).AddComponent<SkinnedMeshRenderer>();
-        face.fecube = Make("cube", Vector3.zero);
-        face.num = 30;
+        FacialExpressionCustom face = Face();
         string ramp = "";
         for (int i = 0; i < 1100; i++)
         {
