@@ -208,7 +208,7 @@ namespace UnityEngine
         }
     }
 
-    public enum ForceMode { Force, Acceleration, Impulse, VelocityChange }
+    public enum ForceMode { Force, Impulse }
 
     public class Rigidbody : Component
     {
@@ -225,9 +225,7 @@ namespace UnityEngine
         public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
         {
             if (mode == ForceMode.Force) this.force += force;
-            else if (mode == ForceMode.Acceleration) this.force += force * mass;
-            else if (mode == ForceMode.Impulse) velocity += force / mass;
-            else velocity += force;
+            else velocity += force / mass;
         }
 
         public void AddRelativeForce(Vector3 force, ForceMode mode = ForceMode.Force) { AddForce(transform.TransformDirection(force), mode); }
@@ -236,8 +234,8 @@ namespace UnityEngine
         public void AddRelativeTorque(Vector3 torque, ForceMode mode = ForceMode.Force)
         {
             Vector3 t = transform.TransformDirection(torque);
-            if (mode == ForceMode.Impulse || mode == ForceMode.VelocityChange) angularVelocity += mode == ForceMode.Impulse ? t / mass : t;
-            else this.torque += mode == ForceMode.Force ? t : t * mass;
+            if (mode == ForceMode.Impulse) angularVelocity += t / mass;
+            else this.torque += t;
         }
 
         internal void Step(float dt)
@@ -255,7 +253,6 @@ namespace UnityEngine
     public class Collision
     {
         public Collider collider;
-        public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
     }
 
     public static class Physics

@@ -70,7 +70,6 @@ namespace UnityEngine
         public Vector3 forward { get { return rotation * Vector3.forward; } }
 
         public Vector3 TransformDirection(Vector3 direction) { return rotation * direction; }
-        public Vector3 InverseTransformDirection(Vector3 direction) { return Quaternion.Inverse(rotation) * direction; }
 
         /// <summary>Local point to world: scale, rotate, move, then the same for each parent.</summary>
         public Vector3 TransformPoint(Vector3 point)
