@@ -34,7 +34,7 @@ static partial class Program
         return 0;
     }
 
-    static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = "Untagged")
+    internal static GameObject Make(string name, Vector3 position, Transform parent = null, string tag = "Untagged")
     {
         GameObject go = new GameObject(name) { tag = tag };
         go.transform.parent = parent;
@@ -43,7 +43,7 @@ static partial class Program
     }
 
     /// <summary>Hangs one bone after another under root, each length along its parent's local y; returns the last.</summary>
-    static Transform Chain(Transform root, float length, params string[] names)
+    internal static Transform Chain(Transform root, float length, params string[] names)
     {
         Transform parent = root;
         foreach (string name in names)
@@ -141,7 +141,7 @@ static partial class Program
     }
 
     /// <summary>A camera tagged MainCamera 10 above the origin, looking straight down (screen up is +z).</summary>
-    static void TopCamera()
+    internal static void TopCamera()
     {
         GameObject cam = Make("Main Camera", new Vector3(0, 10, 0), null, "MainCamera");
         cam.transform.rotation = Quaternion.Euler(90, 0, 0);
@@ -160,7 +160,7 @@ static partial class Program
         return true;
     }
 
-    static Collider Ground(string name, float height)
+    internal static Collider Ground(string name, float height)
     {
         BoxCollider box = Make(name, new Vector3(0, height - 0.05f, 0)).AddComponent<BoxCollider>();
         box.size = new Vector3(20, 0.1f, 20);
@@ -168,7 +168,7 @@ static partial class Program
     }
 
     /// <summary>The mouse position over a point of the ground plane, for the top camera.</summary>
-    static Vector3 Pixel(float x, float z)
+    internal static Vector3 Pixel(float x, float z)
     {
         float perUnit = Screen.height / 2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad));
         return new Vector3(Screen.width / 2f + x * perUnit, Screen.height / 2f + z * perUnit, 0);

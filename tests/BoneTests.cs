@@ -11,20 +11,14 @@ public class BoneTests : Scene
     {
         GameObject root = Make("root", start);
         root.transform.rotation = rotation;
-        Transform parent = root.transform;
-        for (int i = 1; i <= bones; i++)
-        {
-            GameObject bone = new GameObject("bone" + i);
-            bone.transform.parent = parent;
-            bone.transform.localPosition = new Vector3(0, length, 0);
-            bone.transform.localRotation = Quaternion.identity;
-            parent = bone.transform;
-        }
+        string[] names = new string[bones];
+        for (int i = 0; i < bones; i++) names[i] = "bone" + (i + 1);
+        Transform tip = Program.Chain(root.transform, length, names);
         chain = root.AddComponent<PhysicalBone>();
         chain.Initialize();
         manager = Make("manager", Vector3.zero).AddComponent<PhysicalBoneManager>();
         manager.addBoneRoot(chain);
-        return parent;
+        return tip;
     }
 
     /// <summary>A chain pointing along +x.</summary>

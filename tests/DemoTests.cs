@@ -4,24 +4,15 @@ using Xunit;
 /// <summary>The bone system's demo controls: rope and bear dragging, the walking character, the camera.</summary>
 public class DemoTests : Scene
 {
-    /// <summary>A camera 10 above the origin looking down, and a thin ground box with its top at height.</summary>
+    /// <summary>The example's camera 10 above the origin looking down, and a thin ground box with its top at height.</summary>
     static Collider TopCameraAndPlane(float height)
     {
-        GameObject cam = Make("Main Camera", new Vector3(0, 10, 0));
-        cam.tag = "MainCamera";
-        cam.transform.rotation = Quaternion.Euler(90, 0, 0);
-        cam.AddComponent<Camera>();
-        BoxCollider plane = Make("plane", new Vector3(0, height - 0.05f, 0)).AddComponent<BoxCollider>();
-        plane.size = new Vector3(40, 0.1f, 40);
-        return plane;
+        Program.TopCamera();
+        return Program.Ground("plane", height);
     }
 
     /// <summary>Points the mouse at a point of the plane y = 0 (screen up is +z).</summary>
-    static void MouseAt(float x, float z)
-    {
-        float perUnit = Screen.height / 2f / (10f * Mathf.Tan(30f * Mathf.Deg2Rad));
-        Input.mousePosition = new Vector3(Screen.width / 2f + x * perUnit, Screen.height / 2f + z * perUnit, 0);
-    }
+    static void MouseAt(float x, float z) { Input.mousePosition = Program.Pixel(x, z); }
 
     static RopeController Rope()
     {

@@ -19,10 +19,7 @@ public abstract class Scene
 
     protected static GameObject Make(string name, Vector3 position, Transform parent = null)
     {
-        GameObject go = new GameObject(name);
-        go.transform.parent = parent;
-        go.transform.position = position;
-        return go;
+        return Program.Make(name, position, parent);
     }
 
     protected static void Play(int frames, float deltaTime = 1f / 60f)

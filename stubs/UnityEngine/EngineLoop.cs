@@ -43,7 +43,7 @@ namespace UnityEngine
                 while (inv.due <= time + 1e-6f && b.isActiveAndEnabled)
                 {
                     inv.due += inv.repeat;
-                    Component.FindMessage(b.GetType(), inv.method)?.Invoke(b, null);
+                    b.CallMessage(inv.method);
                 }
             }
         }
