@@ -293,14 +293,8 @@ static partial class Program
             + "; ignited " + FXM.Ignited[0].Key.name + " at " + FXM.Ignited[0].Value);
         GameObject post = Make("post", new Vector3(5, 0, 1));
         Collider postCollider = post.AddComponent<BoxCollider>();
-        post.AddComponent<StandInDamageable>();
-        try
-        {
-            heat.OnTriggerStay(postCollider);
-        }
-        catch (NullReferenceException)
-        {
-            Console.WriteLine("fire on a damageable post with no rigidbody: the damage point needs a rigidbody, so it fails");
-        }
+        StandInDamageable postDamage = post.AddComponent<StandInDamageable>();
+        heat.OnTriggerStay(postCollider);
+        Console.WriteLine("fire on a damageable post with no rigidbody: thermal " + postDamage.Received[0].Dam_Thermal + " at " + postDamage.Received[0].point);
     }
 }

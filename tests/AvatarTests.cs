@@ -69,11 +69,12 @@ public class AvatarTests : Scene
     [Theory]
     [InlineData(false, typeof(FVRFireArmMagazine), "Mag", 2)]
     [InlineData(true, typeof(FVRFireArmMagazine), "Mag", 2)]
-    [InlineData(false, typeof(ClosedBolt), "Bolt", 1)]
-    [InlineData(false, typeof(OpenBoltChargingHandle), "Bolt", 1)]
+    [InlineData(false, typeof(ClosedBolt), "Bolt", 4)]
+    [InlineData(true, typeof(OpenBoltChargingHandle), "Bolt", 4)]
     [InlineData(false, typeof(FVRAlternateGrip), "Grab", 3)]
     [InlineData(true, typeof(TubeFedShotgunHandle), "Grab", 3)]
-    [InlineData(false, typeof(FVRFireArmRound), "Mag", 2)]
+    [InlineData(false, typeof(FVRFireArmRound), "Ammo", 6)]
+    [InlineData(true, typeof(FVRFireArmRound), "Ammo", 6)]
     [InlineData(false, typeof(HandgunSlide), "Slide", 5)]
     [InlineData(true, typeof(FVRCappedGrenade), "Grenade", 7)]
     [InlineData(false, typeof(FVRFireArmTopCover), "Mag", 9)]
@@ -138,15 +139,16 @@ public class AvatarTests : Scene
     [Theory]
     [InlineData(false)]
     [InlineData(true)]
-    public void GripHeldOnAnItemWithoutTouchPoseLatchesUntilTheHandIsEmpty(bool old)
+    public void GripHeldOnAnItemWithATouchPoseLatchesUntilTheHandIsEmpty(bool old)
     {
         AvatarRig a = Avatar(old);
-        FVRInteractiveObject plain = Item(typeof(FVRFireArmMagazine), false, new Vector3(-0.3f, 1.1f, 0.4f));
         FVRInteractiveObject posed = Item(typeof(FVRFireArmMagazine), true, new Vector3(-0.3f, 1.1f, 0.6f));
-        left.m_timeGripButtonHasBeenHeld = 0.5f;
-        left.CurrentInteractable = plain;
-        Frame();
         left.CurrentInteractable = posed;
+        Frame();
+        Assert.Equal(posed.PoseOverride_Touch.position, a.leftTarget.position);
+        left.m_timeGripButtonHasBeenHeld = 0.5f;
+        Frame();
+        left.m_timeGripButtonHasBeenHeld = 0f;
         Frame();
         // Latched: the posed item is held where the controller is, not at its touch pose.
         Assert.Equal(left.transform.position, a.leftTarget.position);
@@ -156,6 +158,23 @@ public class AvatarTests : Scene
         left.CurrentInteractable = posed;
         Frame();
         Assert.Equal(posed.PoseOverride_Touch.position, a.leftTarget.position);
+    }
+
+    [Theory]
+    [InlineData(false)]
+    [InlineData(true)]
+    public void OnePressCupsAFirearmWithoutATouchPoseAlsoWithNoHandAnimators(bool old)
+    {
+        AvatarRig a = Avatar(old);
+        MonoBehaviour driver = old ? a.root.GetComponent<HPRold>() : a.root.GetComponent<HPR>();
+        driver.GetType().GetField("leftHandAT").SetValue(driver, null);
+        driver.GetType().GetField("rightHandAT").SetValue(driver, null);
+        right.CurrentInteractable = Item(typeof(FVRFireArm), false, right.transform.position);
+        left.transform.position = right.transform.position + new Vector3(0, -0.14f, 0);
+        left.Input.TriggerDown = true;
+        Frame();
+        Frame();
+        Assert.True(a.leftFingers._handGrap);
     }
 
     [Fact]

@@ -111,6 +111,14 @@ public class GameTests : Scene
         Assert.Same(pose, left.PoseOverride);
         Assert.Equal(Vector3.zero, hands.mechhL.transform.localPosition);
         Assert.Equal(0, hands.hatch.layer);
+
+        // Piloting with the pilot hands gone: the mech hands keep their pose.
+        UnityEngine.Object.Destroy(GameObject.Find("HAND L GUN IDLE Pilot"));
+        UnityEngine.Object.Destroy(pilotR);
+        Tilt(hands.rot, 50);
+        Play(1);
+        Assert.Same(hands.hcL, left.Collider_Palm);
+        Assert.Equal(Vector3.zero, hands.mechhL.transform.localPosition);
     }
 
     internal static AircraftSeat Seat(Vector3 at)
@@ -264,6 +272,9 @@ public class GameTests : Scene
         Assert.False(Swing(kick, 5, 3f));
         Tilt(kick.RotKick, 40);
         Assert.False(Swing(kick, 5, 5f));
+        // Tilted back, the angle reads 350, which is no forward tilt.
+        Tilt(kick.RotKick, -10);
+        Assert.False(Swing(kick, 5, 5f));
     }
 
     [Fact]
@@ -281,6 +292,9 @@ public class GameTests : Scene
         Assert.True(rock.sound.activeInHierarchy);
         Tilt(kick.RotKick, 40);
         Swing(kick, 1, 3f);
+        Assert.False(rock.sound.activeInHierarchy);
+        Tilt(kick.RotKick, -10);
+        Swing(kick, 41, 3f);
         Assert.False(rock.sound.activeInHierarchy);
     }
 
@@ -314,7 +328,7 @@ public class GameTests : Scene
         ik._MovementIK.SetFloat("D_X", 1f);
         Play(1);
         Assert.Equal(new Vector3(0, 0, 0.28f), ik.LR.transform.localPosition);
-        Assert.Equal(new Vector3(0.28f, 0, 0), ik.LR2.transform.localPosition);
+        Assert.Equal(new Vector3(0.3f, 0, 0), ik.LR2.transform.localPosition);
         Assert.Equal(new Vector3(0.3f, 1, 1), ik.LR2.transform.localScale);
         ik._MovementIK.SetBool("IsMoving", false);
         Play(1);
@@ -413,7 +427,7 @@ public class GameTests : Scene
     }
 
     [Fact]
-    public void HeatDamagesAndIgnitesThroughTheRigidbodyAndFailsOnADamageableWithoutOne()
+    public void HeatDamagesAndIgnitesThroughTheRigidbodyOrAtADamageableWithoutOne()
     {
         FXM.Ignited.Clear();
         HeatDamageArea heat = Make("fire", new Vector3(0, 0, 0)).AddComponent<HeatDamageArea>();
@@ -434,9 +448,11 @@ public class GameTests : Scene
         Assert.Same(ignitable, FXM.Ignited[0].Key);
         Assert.Equal(0.1f, FXM.Ignited[0].Value, 5);
 
-        Collider post = Make("post", Vector3.zero).AddComponent<BoxCollider>();
-        post.gameObject.AddComponent<StandInDamageable>();
-        Assert.Throws<NullReferenceException>(() => heat.OnTriggerStay(post));
+        Collider post = Make("post", new Vector3(2, 0, 0)).AddComponent<BoxCollider>();
+        StandInDamageable postDamage = post.gameObject.AddComponent<StandInDamageable>();
+        heat.OnTriggerStay(post);
+        Assert.Equal(new Vector3(2, 0, 0), Assert.Single(postDamage.Received).point);
+        Assert.Equal(Vector3.right, postDamage.Received[0].hitNormal);
         Collider stone = Make("stone", Vector3.zero).AddComponent<BoxCollider>();
         heat.OnTriggerStay(stone);
         Assert.Single(FXM.Ignited);

@@ -294,7 +294,7 @@ namespace MelroNex
                         // currently stands, which may already be updated this frame.
                         if (bone[j] != null && bone[j].id < id)
                         {
-                            float boneRadius = bone[j].attribute.useIndividualRadius ? bone[j].attribute.radius : gRadius;
+                            float boneRadius = (bone[j].attribute.useIndividualRadius ? bone[j].attribute.radius : gRadius) * radiusScale;
                             // Bones whose rest positions already overlap are never pushed apart.
                             // Otherwise neighbouring bones that touch at rest would jitter.
                             if (Vector3.Distance(oriPos, bone[j].oriPos) >= currentRadius + boneRadius)

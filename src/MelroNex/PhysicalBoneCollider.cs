@@ -60,9 +60,10 @@ namespace MelroNex {
                 capCollider = (CapsuleCollider)collider;
                 radius = capCollider.radius;
                 Offset = capCollider.center;
-                // AssetDatabase is editor-only, so this file only builds where UnityEditor is
-                // referenced.
+                // AssetDatabase is editor-only, so the gizmo meshes are only loaded in the editor.
+#if UNITY_EDITOR
                 gizmosMesh = (Mesh)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/PhysicalBone/Editor/CylinderMesh.fbx", typeof(Mesh));
+#endif
 
             } else if (collider.GetType() == typeof(TerrainCollider)) {
                 colliderType = ColliderTypes.Terrain;
@@ -73,7 +74,9 @@ namespace MelroNex {
                 colliderType = ColliderTypes.Box;
 
                 boxCollider = (BoxCollider)collider;
+#if UNITY_EDITOR
                 gizmosMesh = (Mesh)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/PhysicalBone/Editor/CubeMesh.fbx", typeof(Mesh));
+#endif
             } else {
                 enabled = false;
                 throw new UnityException("The bone collider just can use SphereCollider, CapsuleCollider, BoxCollider and TerrainCollider :" + gameObject.name);
@@ -216,6 +219,7 @@ namespace MelroNex {
             // Outside play mode nothing else updates the shape, so it is refreshed here to keep
             // the wire shapes following edits.
             if (!Application.isPlaying) {
+#if UNITY_EDITOR
                 if (gizmosMesh == null) {
                     if (collider.GetType() == typeof(CapsuleCollider)) {
                         gizmosMesh = (Mesh)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/PhysicalBone/Editor/CylinderMesh.fbx", typeof(Mesh));
@@ -223,6 +227,7 @@ namespace MelroNex {
                         gizmosMesh = (Mesh)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/PhysicalBone/Editor/CubeMesh.fbx", typeof(Mesh));
                     }
                 }
+#endif
                 DoUpdate();
             }
             Gizmos.color = Color.blue;

@@ -1,6 +1,8 @@
 namespace MelroNex {
     using UnityEngine;
+#if UNITY_EDITOR
     using UnityEditor;
+#endif
     [ExecuteInEditMode]
     public class PhysicalBoneWindZone : MonoBehaviour {
         public WindZone windZone;
@@ -26,7 +28,9 @@ namespace MelroNex {
         private Mesh gizmosMesh;
 
         private void Start() {
+#if UNITY_EDITOR
             gizmosMesh = (Mesh)UnityEditor.AssetDatabase.LoadAssetAtPath("Assets/PhysicalBone/Editor/ArrowMesh.fbx", typeof(Mesh));
+#endif
             windZone = gameObject.GetComponent<WindZone>();
             if (windZone == null) {
                 // When no WindZone is present, the fields set on this component are used instead.
@@ -104,6 +108,7 @@ namespace MelroNex {
         }
     }
 
+#if UNITY_EDITOR
     [CustomEditor(typeof(PhysicalBoneWindZone))]
     public class PhysicalBoneWindZoneInspector : Editor {
         public override void OnInspectorGUI() {
@@ -125,4 +130,5 @@ namespace MelroNex {
             serializedObject.ApplyModifiedProperties();
         }
     }
+#endif
 }

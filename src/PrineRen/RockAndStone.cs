@@ -19,13 +19,13 @@ namespace PrineRen {
             // The sound starts at most once per 5 s. time is reset only on a start and keeps
             // accumulating otherwise.
             if (time > 5f) {
-                if (rot.transform.localEulerAngles.x > 45 && kick.speedR >= 2f) {
+                if (Mathf.DeltaAngle(0, rot.transform.localEulerAngles.x) > 45 && kick.speedR >= 2f) {
                     sound.SetActive(true);
                     time = 0;
                     return;
                 }
             }
-            if (rot.transform.localEulerAngles.x < 45) {
+            if (Mathf.DeltaAngle(0, rot.transform.localEulerAngles.x) < 45) {
                 sound.SetActive(false);
             }
         }

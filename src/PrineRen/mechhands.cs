@@ -72,12 +72,17 @@ namespace PrineRen
                 vhR.PoseOverride = posR;
 
                 // The pilot hands' local pose is copied to the mech hands, so both must share a
-                // matching parent space.
-                mechhL.transform.localEulerAngles = new Vector3(pilothL.transform.localEulerAngles.x, pilothL.transform.localEulerAngles.y, pilothL.transform.localEulerAngles.z);
-                mechhR.transform.localEulerAngles = new Vector3(pilothR.transform.localEulerAngles.x, pilothR.transform.localEulerAngles.y, pilothR.transform.localEulerAngles.z);
-
-                mechhL.transform.localPosition = new Vector3(pilothL.transform.localPosition.x, pilothL.transform.localPosition.y, pilothL.transform.localPosition.z);
-                mechhR.transform.localPosition = new Vector3(pilothR.transform.localPosition.x, pilothR.transform.localPosition.y, pilothR.transform.localPosition.z);
+                // matching parent space. A mech hand whose pilot hand is absent keeps its pose.
+                if (pilothL != null)
+                {
+                    mechhL.transform.localEulerAngles = new Vector3(pilothL.transform.localEulerAngles.x, pilothL.transform.localEulerAngles.y, pilothL.transform.localEulerAngles.z);
+                    mechhL.transform.localPosition = new Vector3(pilothL.transform.localPosition.x, pilothL.transform.localPosition.y, pilothL.transform.localPosition.z);
+                }
+                if (pilothR != null)
+                {
+                    mechhR.transform.localEulerAngles = new Vector3(pilothR.transform.localEulerAngles.x, pilothR.transform.localEulerAngles.y, pilothR.transform.localEulerAngles.z);
+                    mechhR.transform.localPosition = new Vector3(pilothR.transform.localPosition.x, pilothR.transform.localPosition.y, pilothR.transform.localPosition.z);
+                }
             }
 
             // This restores the colliders and poses saved in Start and parks the mech hands at

@@ -27,17 +27,18 @@ namespace Sellelia
             }
             if (damageable != null)
             {
-                // The point and directions use the rigidbody's centre of mass, so a damageable
-                // collider with no rigidbody fails here.
+                // The point and directions use the rigidbody's centre of mass, or the collider's
+                // position when it has no rigidbody.
+                Vector3 centre = other.attachedRigidbody != null ? other.transform.TransformPoint(other.attachedRigidbody.centerOfMass) : other.transform.position;
                 damageable.Damage(new Damage
                 {
                     Class = Damage.DamageClass.Explosive,
                     Dam_Thermal = ThermalDamage,
                     Dam_Blunt = BluntDam,
                     Dam_TotalEnergetic = EnergDamage,
-                    point = other.transform.TransformPoint(other.attachedRigidbody.centerOfMass),
-                    hitNormal = (other.transform.TransformPoint(other.attachedRigidbody.centerOfMass) - transform.position).normalized,
-                    strikeDir = (transform.position - other.transform.TransformPoint(other.attachedRigidbody.centerOfMass)).normalized
+                    point = centre,
+                    hitNormal = (centre - transform.position).normalized,
+                    strikeDir = (transform.position - centre).normalized
                 });
             }
             FVRIgnitable FVRIgnitableComponent = other.GetComponent<FVRIgnitable>();

@@ -69,6 +69,7 @@ namespace SelnoTra
         private bool _leftContinuousGrip = false;
         private bool _rightContinuousGrip = false;
         private bool _gripCut = false;
+        private int _gripCutFrame = -1;
 
         private void Awake()
         {
@@ -136,10 +137,9 @@ namespace SelnoTra
             // place while the neck turns it.
             _head.transform.position = GM.CurrentPlayerBody.Head.position;
             _neck.transform.rotation = GM.CurrentPlayerBody.Head.rotation;
-            // Only a positive stick value over 0.01 on either axis counts. Pushing fully back or
-            // left alone leaves the body facing its old way.
-            if (leftHand.Input.Secondary2AxisInputAxes.x >= 0.01f || leftHand.Input.Secondary2AxisInputAxes.y >= 0.01f 
-                || rightHand.Input.Secondary2AxisInputAxes.x >= 0.01f || rightHand.Input.Secondary2AxisInputAxes.y >= 0.01f)
+            // A stick value of 0.01 or more either way on either axis counts.
+            if (Mathf.Abs(leftHand.Input.Secondary2AxisInputAxes.x) >= 0.01f || Mathf.Abs(leftHand.Input.Secondary2AxisInputAxes.y) >= 0.01f 
+                || Mathf.Abs(rightHand.Input.Secondary2AxisInputAxes.x) >= 0.01f || Mathf.Abs(rightHand.Input.Secondary2AxisInputAxes.y) >= 0.01f)
             {
                 var forward = _head.transform.forward;
                 // The forward vector is flattened so the body only turns around the vertical axis
@@ -159,9 +159,9 @@ namespace SelnoTra
             {
                 _gameObejctOnHands = _hands.CurrentInteractable.GetComponent<FVRInteractiveObject>();
                 _fingerT._handGrap = true;
-                // The grip latch is set only on items without a touch pose once grip has been
-                // held. It stays set until the hand is empty.
-                if (_gameObejctOnHands.PoseOverride_Touch == null && _hands.m_timeGripButtonHasBeenHeld > 0 && !_Grip)
+                // The grip latch is set only on items with a touch pose once grip has been held. It
+                // stays set until the hand is empty.
+                if (_gameObejctOnHands.PoseOverride_Touch != null && _hands.m_timeGripButtonHasBeenHeld > 0 && !_Grip)
                 {
                     _Grip = true;
                 }
@@ -314,11 +314,11 @@ namespace SelnoTra
                     _handAnimator.SetBool(_bolt, true);
                     if (_VRIKCon != null && _hand.transform.name == leftHand.transform.name)
                     {
-                        _VRIKCon.solver.leftArm.target = _handFollowPos[1];
+                        _VRIKCon.solver.leftArm.target = _handFollowPos[4];
                     }
                     else if (_VRIKCon != null)
                     {
-                        _VRIKCon.solver.rightArm.target = _handFollowPos[1];
+                        _VRIKCon.solver.rightArm.target = _handFollowPos[4];
                     }
                     break;
                 case 5:
@@ -340,9 +340,8 @@ namespace SelnoTra
                         _VRIKCon.solver.rightArm.target = _handFollowPos[5];
                     }
                     break;
-                // A round uses the magazine pose and slot 2.
                 case 6:
-                    _handAnimator.SetBool(_ammo, false);
+                    _handAnimator.SetBool(_mag, false);
                     _handAnimator.SetBool(_trigger, false);
                     _handAnimator.SetBool(_HGCB, false);
                     _handAnimator.SetBool(_grenade, false);
@@ -350,14 +349,14 @@ namespace SelnoTra
                     _handAnimator.SetBool(_gun, false);
                     _handAnimator.SetBool(_slide, false);
                     _handAnimator.SetBool(_bolt, false);
-                    _handAnimator.SetBool(_mag, true);
+                    _handAnimator.SetBool(_ammo, true);
                     if (_VRIKCon != null && _hand.transform.name == leftHand.transform.name)
                     {
-                        _VRIKCon.solver.leftArm.target = _handFollowPos[2];
+                        _VRIKCon.solver.leftArm.target = _handFollowPos[6];
                     }
                     else if (_VRIKCon != null)
                     {
-                        _VRIKCon.solver.rightArm.target = _handFollowPos[2];
+                        _VRIKCon.solver.rightArm.target = _handFollowPos[6];
                     }
                     break;
                 case 7:
@@ -510,11 +509,12 @@ namespace SelnoTra
         /// </summary>
         bool DoubleHandMasturbating(FVRViveHand _otherHand) 
         {
-            // Called more than once per frame, from both hands and from HandAnimControll. The same
-            // TriggerDown frame can flip the state more than once.
-            if (HandsDistance() <= 0.15f && _otherHand.CurrentInteractable == null && _otherHand.Input.TriggerDown)
+            // Called more than once per frame, from both hands and from HandAnimControll, so the
+            // frame of the last flip is kept and a TriggerDown frame flips the state only once.
+            if (HandsDistance() <= 0.15f && _otherHand.CurrentInteractable == null && _otherHand.Input.TriggerDown && _gripCutFrame != Time.frameCount)
             {
                 _gripCut = !_gripCut;
+                _gripCutFrame = Time.frameCount;
             }
             if (HandsDistance() > 0.22f)
             {

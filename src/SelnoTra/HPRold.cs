@@ -63,6 +63,7 @@ namespace SelnoTra
         /// by it when the hands are more than 0.22 apart.
         /// </summary>
         private bool _gripCut = false;
+        private int _gripCutFrame = -1;
         private bool _fier;
         void Awake()
         {
@@ -105,10 +106,9 @@ namespace SelnoTra
                 _head.transform.position = FistVR.GM.CurrentPlayerBody.Head.position;
                 _neck.transform.rotation = FistVR.GM.CurrentPlayerBody.Head.rotation;
 
-                // Only positive stick deflection counts. Pushing either stick right or up by 0.01
-                // turns the body; pushing left or down alone does not.
-                if (leftHand.Input.Secondary2AxisInputAxes.x >= 0.01f || leftHand.Input.Secondary2AxisInputAxes.y >= 0.01f ||
-                    rightHand.Input.Secondary2AxisInputAxes.x >= 0.01f || rightHand.Input.Secondary2AxisInputAxes.y >= 0.01f)
+                // Pushing either stick 0.01 or more in any direction turns the body.
+                if (Mathf.Abs(leftHand.Input.Secondary2AxisInputAxes.x) >= 0.01f || Mathf.Abs(leftHand.Input.Secondary2AxisInputAxes.y) >= 0.01f ||
+                    Mathf.Abs(rightHand.Input.Secondary2AxisInputAxes.x) >= 0.01f || Mathf.Abs(rightHand.Input.Secondary2AxisInputAxes.y) >= 0.01f)
                 {
                     Vector3 dir = _head.transform.forward;
                     // Dropping y keeps the body upright, so it only yaws. A head pitched 30
@@ -127,8 +127,8 @@ namespace SelnoTra
                 _gameObejctOnHands = _hands.CurrentInteractable.GetComponent<FistVR.FVRInteractiveObject>();
                 //手指动画的bool
                 _fingerT._handGrap = true;
-                //对象表面没有用于持握的TOUCH的话,玩家长按侧面扳机切换抓握方式
-                if (_gameObejctOnHands.PoseOverride_Touch == null)
+                //对象表面有用于持握的TOUCH的话,玩家长按侧面扳机切换抓握方式
+                if (_gameObejctOnHands.PoseOverride_Touch != null)
                 {
                     // Latched until the hand is empty; only the empty-hand branch below clears it.
                     if (_hands.m_timeGripButtonHasBeenHeld > 0 && _Grip == false)
@@ -312,11 +312,11 @@ namespace SelnoTra
                     {
                         if (_hand.transform.name == leftHand.transform.name)
                         {
-                            _VRIKCon.solver.leftArm.target = _handFollowPos[1];
+                            _VRIKCon.solver.leftArm.target = _handFollowPos[4];
                         }
                         else
                         {
-                            _VRIKCon.solver.rightArm.target = _handFollowPos[1];
+                            _VRIKCon.solver.rightArm.target = _handFollowPos[4];
                         }
                     }
                     break;
@@ -343,7 +343,7 @@ namespace SelnoTra
                     }
                     break;
                 case 6:
-                    _handAnimator.SetBool(_ammo, false);
+                    _handAnimator.SetBool(_mag, false);
                     _handAnimator.SetBool(_trigger, false);
                     _handAnimator.SetBool(_HGCB, false);
                     _handAnimator.SetBool(_grenade, false);
@@ -351,16 +351,16 @@ namespace SelnoTra
                     _handAnimator.SetBool(_gun, false);
                     _handAnimator.SetBool(_slide, false);
                     _handAnimator.SetBool(_bolt, false);
-                    _handAnimator.SetBool(_mag, true);
+                    _handAnimator.SetBool(_ammo, true);
                     if (_VRIKCon != null)
                     {
                         if (_hand.transform.name == leftHand.transform.name)
                         {
-                            _VRIKCon.solver.leftArm.target = _handFollowPos[2];
+                            _VRIKCon.solver.leftArm.target = _handFollowPos[6];
                         }
                         else
                         {
-                            _VRIKCon.solver.rightArm.target = _handFollowPos[2];
+                            _VRIKCon.solver.rightArm.target = _handFollowPos[6];
                         }
                     }
                     break;
@@ -551,10 +551,11 @@ namespace SelnoTra
             // it holds.
             if(HandsDistance() <= 0.15f && _otherHand.CurrentInteractable == null)
             {
-                // Flips once per call that sees TriggerDown, not once per frame.
-                if(_otherHand.Input.TriggerDown == true)
+                // Flips once per frame that sees TriggerDown, though it is called more than once.
+                if(_otherHand.Input.TriggerDown == true && _gripCutFrame != Time.frameCount)
                 {
                     _gripCut = !_gripCut;
+                    _gripCutFrame = Time.frameCount;
                 }
             }
             if(HandsDistance() > 0.22f)

@@ -42,9 +42,9 @@ namespace VelviRix {
             // The timer keeps counting past 3, so a kick can fire as soon as the conditions hold.
             if (timer >= 3)
             {
-                // Euler x lies between 0 and 360, so a tilt the other way, such as 350, also
-                // passes the 45 check.
-                if (RotKick.transform.localEulerAngles.x >= 45 && speedL >= 4f && speedR >= 4f)
+                // Euler x lies between 0 and 360, so it is read as a signed angle: a tilt the other
+                // way, such as 350, counts as -10 and fails the 45 check.
+                if (Mathf.DeltaAngle(0, RotKick.transform.localEulerAngles.x) >= 45 && speedL >= 4f && speedR >= 4f)
                 {
                     _AnimateK.SetTrigger("Kick2");
                     timer = 0;

@@ -17,6 +17,7 @@ namespace UnityEngine
         public static void RunFrame(float deltaTime)
         {
             Time.deltaTime = deltaTime;
+            Time.frameCount++;
             Each(b => { if (!b.started) { b.started = true; b.CallMessage("Start"); } }, false);
 
             time += deltaTime;
@@ -82,5 +83,6 @@ namespace UnityEngine
     public static class Time
     {
         public static float deltaTime { get; internal set; }
+        public static int frameCount { get; internal set; }
     }
 }

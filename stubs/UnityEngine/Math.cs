@@ -280,6 +280,15 @@ namespace UnityEngine
         public static float Clamp01(float f) { return f < 0f ? 0f : f > 1f ? 1f : f; }
         public static float Lerp(float a, float b, float t) { return a + (b - a) * Clamp01(t); }
 
+        /// <summary>The turn from current to target in degrees, between -180 and 180.</summary>
+        public static float DeltaAngle(float current, float target)
+        {
+            float d = (target - current) % 360f;
+            if (d > 180f) d -= 360f;
+            if (d <= -180f) d += 360f;
+            return d;
+        }
+
         public static float Max(params float[] values)
         {
             float m = values[0];
