@@ -58,7 +58,7 @@ public class AvatarRig
     }
 
     // Both drivers name their inspector fields alike, so one builder fills either.
-    static void Set(object driver, string field, object value) { driver.GetType().GetField(field).SetValue(driver, value); }
+    internal static void Set(object driver, string field, object value) { driver.GetType().GetField(field).SetValue(driver, value); }
 
     /// <summary>The bools that are on in an animator, and the slot an IK arm follows.</summary>
     public static string On(Animator animator)

@@ -167,8 +167,8 @@ public class AvatarTests : Scene
     {
         AvatarRig a = Avatar(old);
         MonoBehaviour driver = old ? a.root.GetComponent<HPRold>() : a.root.GetComponent<HPR>();
-        driver.GetType().GetField("leftHandAT").SetValue(driver, null);
-        driver.GetType().GetField("rightHandAT").SetValue(driver, null);
+        AvatarRig.Set(driver, "leftHandAT", null);
+        AvatarRig.Set(driver, "rightHandAT", null);
         right.CurrentInteractable = Item(typeof(FVRFireArm), false, right.transform.position);
         left.transform.position = right.transform.position + new Vector3(0, -0.14f, 0);
         left.Input.TriggerDown = true;
