@@ -19,7 +19,6 @@ namespace MelroNex {
         [HideInInspector] public float radius = 0.1f;                    //碰撞体半径
         [HideInInspector] public float length = 1f;                      //胶囊体高度
         [HideInInspector] public float maxLength;                        //包围盒最大长度
-        [HideInInspector] public bool enabled = true;                    //碰撞体是否在起效
         [HideInInspector] public Vector3 size;                           //包围盒大小
         [HideInInspector] public Vector3 halfSize;                       //包围盒的一半大小，为碰撞时计算方便
         [HideInInspector] public float PERadius = 0f;                    //碰撞体包围半径，用于上层粗略确定碰撞范围

@@ -396,8 +396,7 @@ public class FacialExpressionCustom : MonoBehaviour
                 { 
                     skin.SetBlendShapeWeight(23, 0f);
                     skin.SetBlendShapeWeight(24, 100f);
-                    
-                    skin.SetBlendShapeWeight(25, 0f); 
+                    // This last band has no upper neighbour: the tablet's shapes end at 24.
                 }
             }
         }
