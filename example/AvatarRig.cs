@@ -1,7 +1,7 @@
 // The host's part for the avatar drivers: a worn body with a neck and the head on it, two hand targets, hand and
 // walk animators, a VRIK with ten IK slots a hand and finger tracking, set on an HPR or HPRold.
 using FenleTia;
-using RootMotion1.FinalIK;
+using RootMotion.FinalIK;
 using UnityEngine;
 
 public class AvatarRig

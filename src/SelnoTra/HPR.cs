@@ -2,7 +2,7 @@ using FenleTia;
 using FistVR;
 using H3MP;
 using H3MP.Scripts;
-using RootMotion1.FinalIK;
+using RootMotion.FinalIK;
 using System.Runtime.CompilerServices;
 using UnityEngine;
 using UnityEngine.AI;

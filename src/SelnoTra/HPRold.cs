@@ -1,4 +1,4 @@
-using RootMotion1.FinalIK;
+using RootMotion.FinalIK;
 using FenleTia;
 using UnityEngine;
 

@@ -1,8 +1,8 @@
-// Stand-in for the RootMotion1.FinalIK inverse-kinematics package: a VRIK whose solver keeps the
+// Stand-in for the RootMotion.FinalIK inverse-kinematics package: a VRIK whose solver keeps the
 // two arm targets. No IK is solved.
 using UnityEngine;
 
-namespace RootMotion1.FinalIK
+namespace RootMotion.FinalIK
 {
     public class VRIK : MonoBehaviour
     {
