@@ -56,7 +56,7 @@ public class BearControl : MonoBehaviour
                 v = bearCollider.transform.position - prevPos;
             }
         }
-        // This runs in both branches, so melronex drag delta is always measured from this step's
+        // This runs in both branches, so the next drag delta is always measured from this step's
         // position.
         prevPos = bearCollider.transform.position;
     }

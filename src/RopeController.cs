@@ -39,7 +39,7 @@ public class RopeController : MonoBehaviour
             }
         }
 
-        // Releasing clears both samples to zero. That zero marks the start of melronex drag.
+        // Releasing clears both samples to zero. That zero marks the start of the next drag.
         if (Input.GetMouseButtonUp(0))
         {
             cached = false;

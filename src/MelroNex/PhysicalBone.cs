@@ -376,7 +376,7 @@ namespace MelroNex
                         boneMoveVelocity);
                 }
 
-                // Positions are stored after the update so melronex step can measure how far each
+                // Positions are stored after the update so the next step can measure how far each
                 // bone moved.
                 if (highStiffnessTweenFix)
                 {

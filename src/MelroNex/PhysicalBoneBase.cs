@@ -319,7 +319,7 @@ namespace MelroNex
                 }
 
                 // The order matters: tmpBPos must take the old bonePos before it is overwritten,
-                // or pullV would be zero on melronex sub-step.
+                // or pullV would be zero on the next sub-step.
                 tmpBPos = bonePos;
                 bonePos = pBPos;
             }

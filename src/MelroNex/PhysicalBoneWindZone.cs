@@ -66,7 +66,7 @@ namespace MelroNex {
                 forceTimer1 = 0f;
             }
             // The interval is stretched by 1/windPulseFrequency, but the blend divides by
-            // forceTime2 alone, so the blend passes 1 before melronex target is picked. A
+            // forceTime2 alone, so the blend passes 1 before the next target is picked. A
             // frequency of zero gives an infinite interval, so the pulse never changes.
             if (forceTimer2 < forceTime2 / windPulseFrequency) {
                 rand2 = Mathf.Lerp(prevRand2, this.rand2, forceTimer2 / forceTime2);

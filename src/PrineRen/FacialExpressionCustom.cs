@@ -80,7 +80,7 @@ public class FacialExpressionCustom : MonoBehaviour
     public void openeyes75()
     {
         
-        // Last step of the cycle, so the shape rests at 0 until melronex cycle starts.
+        // Last step of the cycle, so the shape rests at 0 until the next cycle starts.
         skin.SetBlendShapeWeight(num, 0f); //sets the blendshape
     }
 
