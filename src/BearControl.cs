@@ -14,7 +14,7 @@ public class BearControl : MonoBehaviour
 
     Vector3 v = Vector3.zero;
 
-    bool cached = false;
+    bool dragging = false;
 
     float g = -5.0f;
 
@@ -67,14 +67,14 @@ public class BearControl : MonoBehaviour
         Rigidbody rb = GetComponent<Rigidbody>();
 
         // A hit on the bear while the button is held starts the drag. FixedUpdate reads the grab
-        // through useGravity, not through cached.
+        // through useGravity, not through dragging.
         if (Input.GetMouseButton(0))
         {
             RaycastHit hit;
 
             if (bearCollider.Raycast(ray, out hit, 100))
             {
-                cached = true;
+                dragging = true;
 
                 rb.useGravity = false;
             }
@@ -82,7 +82,7 @@ public class BearControl : MonoBehaviour
 
         if (Input.GetMouseButtonUp(0))
         {
-            cached = false;
+            dragging = false;
 
             rb.useGravity = true;
         }

@@ -9,7 +9,7 @@ public class RopeController : MonoBehaviour
     public Collider planeCollider;
 
     Ray mouseRay;
-    bool cached = false;
+    bool dragging = false;
     Vector3 pos = Vector3.zero, prevPos = Vector3.zero;
 
     // Use this for initialization
@@ -35,20 +35,20 @@ public class RopeController : MonoBehaviour
             {
                 localHitPos = hit.point - transform.position;
 
-                cached = true;
+                dragging = true;
             }
         }
 
         // Releasing clears both samples to zero. That zero marks the start of the next drag.
         if (Input.GetMouseButtonUp(0))
         {
-            cached = false;
+            dragging = false;
 
             prevPos = Vector3.zero;
             pos = Vector3.zero;
         }
 
-        if (cached)
+        if (dragging)
         {
             if (planeCollider.Raycast(ray, out hit, 100))
             {

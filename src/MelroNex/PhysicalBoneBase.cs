@@ -176,12 +176,12 @@ namespace MelroNex
                 // sub-step, so tmpBPos must hold the previous bonePos, which is set at the end of
                 // each sub-step.
                 Vector3 pullV = bonePos - tmpBPos;
-                // wind is the implied velocity. It is only used to scale air friction, and dt must
-                // be non-zero.
-                Vector3 wind = pullV / dt;
+                // velocity is the one implied by pullV. It is only used to scale air friction, and
+                // dt must be non-zero.
+                Vector3 velocity = pullV / dt;
 
                 Vector3 pullF = SA * (boneAxis * stiffness);
-                pullF += -wind * airFriction;
+                pullF += -velocity * airFriction;
 
 
                 // The pow is only recomputed when the decay changes. Deeper bones keep less
@@ -733,8 +733,8 @@ namespace MelroNex
                     float sqrt = Mathf.Sqrt(bLength * bLength - forceToNormal.magnitude * forceToNormal.magnitude);
                     // With no tangential offset, the tangential part of this step's motion chooses
                     // the slide direction.
-                    Vector3 wind = Vector3.Dot(motion, -normal) / (normal.magnitude * normal.magnitude) * -normal;
-                    nForce = motion - wind;
+                    Vector3 toNormal = Vector3.Dot(motion, -normal) / (normal.magnitude * normal.magnitude) * -normal;
+                    nForce = motion - toNormal;
                     if (nForce.magnitude != 0)
                     {
                         nForce = nForce.normalized * sqrt;
@@ -749,8 +749,8 @@ namespace MelroNex
                         nForce.x = Random.Range(0.1f, 1f);
                         nForce.y = Random.Range(0.1f, 1f);
                         nForce.z = Random.Range(0.1f, 1f);
-                        wind = Vector3.Dot(nForce, -normal) / (normal.magnitude * normal.magnitude) * -normal;
-                        nForce -= wind;
+                        toNormal = Vector3.Dot(nForce, -normal) / (normal.magnitude * normal.magnitude) * -normal;
+                        nForce -= toNormal;
                         nForce = nForce.normalized * sqrt;
                         pos = tPos + forceToNormal + nForce;
                         return pos;

@@ -11,10 +11,10 @@ namespace VelviRix {
         public Animator _AnimateK;
         public Transform _KHandL;
         public Transform _KHandR;
+        private Vector3 currentposL;
+        private Vector3 currentposR;
         private Vector3 previousposL;
         private Vector3 previousposR;
-        private Vector3 nextposL;
-        private Vector3 nextposR;
         public float speedL;
         public float speedR;
         private float timer = 0;
@@ -27,15 +27,15 @@ namespace VelviRix {
         void Update()
         {
 
-            previousposL = _KHandL.localPosition;
-            previousposR = _KHandR.localPosition;
+            currentposL = _KHandL.localPosition;
+            currentposR = _KHandR.localPosition;
             // Speed is distance per second between frames, in local space. The first frame
             // measures from the origin.
-            speedL = Vector3.Magnitude(previousposL - nextposL) / Time.deltaTime;
-            speedR = Vector3.Magnitude(previousposR - nextposR) / Time.deltaTime;
+            speedL = Vector3.Magnitude(currentposL - previousposL) / Time.deltaTime;
+            speedR = Vector3.Magnitude(currentposR - previousposR) / Time.deltaTime;
 
-            nextposL = previousposL;
-            nextposR = previousposR;
+            previousposL = currentposL;
+            previousposR = currentposR;
 
             timer += Time.deltaTime;
 
