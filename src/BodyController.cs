@@ -88,8 +88,6 @@ public class BodyController : MonoBehaviour
                 theta -= 180;
             }
 
-            Vector3 rotation = Vector3.zero;
-            CharacterController cc = GetComponent<CharacterController>();
             transform.rotation = Quaternion.Lerp(transform.rotation, Quaternion.Euler(new Vector3(0, theta, 0)), Time.deltaTime * 10.0f);
             velocity = transform.TransformDirection(velocity);
             // The distance moved is MoveSpeed times deltaTime along the character's forward. At 5

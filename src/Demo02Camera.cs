@@ -45,10 +45,8 @@ public class Demo02Camera : MonoBehaviour
         // Camera height
         followPosition.y = followHeight;
 
-        float ca = distanceAway;
-
         // Difference between the image height and distance camera head
-        targetPosition = follow.position + Vector3.up * distanceUp + ((Inverse ? 1 : -1) * forward) * ca;
+        targetPosition = follow.position + Vector3.up * distanceUp + ((Inverse ? 1 : -1) * forward) * distanceAway;
 
         // Posttarget Position Vector lerp conversion
         transform.position = Vector3.Lerp(transform.position, targetPosition, Time.deltaTime * smooth);

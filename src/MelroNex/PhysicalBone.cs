@@ -15,15 +15,15 @@ namespace MelroNex
 
         private Vector3 globalPos;
 
-        private PhysicalBoneBase[] softBones = new PhysicalBoneBase[500];
+        private PhysicalBoneBase[] softBones = new PhysicalBoneBase[MAX_BONE_COUNT];
 
         [SerializeField]
-        private Transform[] boneTransform = new Transform[500];
+        private Transform[] boneTransform = new Transform[MAX_BONE_COUNT];
 
         [SerializeField]
-        private BoneAttribute[] boneAttribute = new BoneAttribute[500];
+        private BoneAttribute[] boneAttribute = new BoneAttribute[MAX_BONE_COUNT];
 
-        private Vector3[] prevBonePos = new Vector3[500];
+        private Vector3[] prevBonePos = new Vector3[MAX_BONE_COUNT];
 
         private int boneCount = 0;
 

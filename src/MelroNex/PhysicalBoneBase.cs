@@ -167,7 +167,7 @@ namespace MelroNex
                 // The anchor is interpolated from last frame's position to this frame's across the
                 // sub-steps. With loop = 4, the steps use 0.25, 0.5, 0.75 and 1.0 of the way, so a
                 // fast-moving root does not snap the tip in a single step.
-                Vector3 IP = Vector3.Lerp(prevPosition, tPos, (float)(i + 1) / loop);
+                Vector3 IP = Vector3.Lerp(prevPosition, tPos, (i + 1) / loop);
                 Quaternion SA = transform.rotation;
 
                 float dtSq = dt * dt;

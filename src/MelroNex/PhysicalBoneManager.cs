@@ -42,7 +42,6 @@ namespace MelroNex {
             }
             time += Time.deltaTime;
             int solveTime = 0;
-            solveTime = 0;
             // Time is accumulated and spent in whole steps. At 60 Hz a 40 ms frame runs 2 steps
             // and carries about 6.7 ms over to the next frame.
             while (time >= dt) {

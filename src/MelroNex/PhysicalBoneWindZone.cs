@@ -60,7 +60,7 @@ namespace MelroNex {
             if (forceTimer1 < forceTime1) {
                 rand1 = Mathf.Lerp(prevRand1, this.rand1, forceTimer1 / forceTime1) + 0.2f;
             } else {
-                rand1 = this.rand1 + 0.2f; ;
+                rand1 = this.rand1 + 0.2f;
                 prevRand1 = this.rand1;
                 this.rand1 = Random.Range(0f, 0.8f);
                 forceTimer1 = 0f;

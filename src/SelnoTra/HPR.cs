@@ -525,10 +525,8 @@ namespace SelnoTra
 
         float HandsDistance() 
         {
-            float _handDis;
             // Uses the movement manager's hands, not the hands stored on this component.
-            _handDis = Vector3.Distance(GM.CurrentMovementManager.LeftHand.position, GM.CurrentMovementManager.RightHand.position);
-            return _handDis;
+            return Vector3.Distance(GM.CurrentMovementManager.LeftHand.position, GM.CurrentMovementManager.RightHand.position);
         }
         void PlayerAnimC()
         {

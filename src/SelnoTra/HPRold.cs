@@ -545,7 +545,6 @@ namespace SelnoTra
         private bool DoubleHandMasturbating(FistVR.FVRViveHand _otherHand)
         {
             //手靠近后判断距离, 距离低于15厘米时切换
-            bool _trun = false;
             // Hysteresis: the mode flips on the other hand's trigger press only within 0.15 with
             // that hand empty, and resets only beyond 0.22. Between the two, for example at 0.18,
             // it holds.
@@ -562,17 +561,14 @@ namespace SelnoTra
             {
                 _gripCut = false;
             }
-            _trun = _gripCut;
-            return _trun;
+            return _gripCut;
         }
         //计算双手的距离
         private float HandsDistance()
         {
-            float _handsDis = 0.0f;
             // Measured between the movement manager's hands, not the FVRViveHand passed to the
             // caller.
-            _handsDis = Vector3.Distance(FistVR.GM.CurrentMovementManager.LeftHand.position, FistVR.GM.CurrentMovementManager.RightHand.position);
-            return _handsDis;
+            return Vector3.Distance(FistVR.GM.CurrentMovementManager.LeftHand.position, FistVR.GM.CurrentMovementManager.RightHand.position);
         }
         //人物浮动画控制
         private void PlayerAnimC()

@@ -126,8 +126,6 @@ namespace UnityEngine
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex) { return new AnimatorStateInfo { tag = currentStateTag }; }
     }
 
-    public class CharacterController : Component { }
-
     public class Mesh : Object { }
 
     /// <summary>Keeps each blend shape's weight.</summary>
