@@ -471,22 +471,22 @@ namespace SelnoTra
         private int HandAnimControll(FistVR.FVRViveHand _otherHand)
         {
             //笔形物类
-            int _GaskTypeKey = 1;
+            int _anim = 1;
             //枪械类
             if(typeof(FistVR.FVRFireArm).IsAssignableFrom(_gameObejctOnHands.GetType()))
             {
-                _GaskTypeKey = 3;
+                _anim = 3;
             }
             // DoubleHandMasturbating runs only when the object is a firearm, since && stops at the
             // first false.
             if (typeof(FistVR.FVRFireArm).IsAssignableFrom(_gameObejctOnHands.GetType()) && DoubleHandMasturbating(_otherHand) && _otherHand.CurrentInteractable == null)
             {
-                _GaskTypeKey = 8;
+                _anim = 8;
             }
             //弹匣类
             if (typeof(FistVR.FVRFireArmMagazine) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 1;
+                _anim = 1;
             }
 
             //枪栓类
@@ -496,35 +496,35 @@ namespace SelnoTra
                 typeof(FistVR.OpenBoltChargingHandle) == _gameObejctOnHands.GetType() ||
                 typeof(FistVR.OpenBoltReceiverBolt) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 4;
+                _anim = 4;
             }
             //护木类
             if (typeof(FistVR.FVRAlternateGrip) == _gameObejctOnHands.GetType() || typeof(FistVR.TubeFedShotgunHandle) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 2;
+                _anim = 2;
             }
             //子弹类
             if (typeof(FistVR.FVRFireArmRound) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 6;
+                _anim = 6;
             }
             //手枪套筒类
             if (typeof(FistVR.HandgunSlide) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 5;
+                _anim = 5;
             }
             //手雷类
             if (typeof(FistVR.PinnedGrenade) == _gameObejctOnHands.GetType() || typeof(FistVR.FVRCappedGrenade) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 7;
+                _anim = 7;
             }
             //机枪机匣盖抓握
             if (typeof(FistVR.FVRFireArmTopCover) == _gameObejctOnHands.GetType())
             {
-                _GaskTypeKey = 9;
+                _anim = 9;
             }
             //通用类
-            return _GaskTypeKey;
+            return _anim;
         }
         //手枪开火动画
         private bool HandGunFier(FistVR.FVRViveHand _hand)
